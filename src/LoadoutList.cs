@@ -1,0 +1,11 @@
+using UnityEngine;
+using TORVONO;
+
+[System.Serializable]
+public class LoadoutList
+{
+	/// <summary>
+	/// One run's bombs, in drop order.
+	/// </summary>
+	public GameObject[] Loadout;
+}

@@ -1,0 +1,42 @@
+using UnityEngine;
+
+public class MedalManager : MonoBehaviour
+{
+	private static MedalManager _instance = null;
+	public static MedalManager GetInstance()
+	{
+		return _instance;
+	}
+	
+	protected void Awake()
+	{
+		// A duplicate destroys its object but still becomes the instance, so the newest Awake
+		// wins.
+		if (_instance != null && _instance != this)
+		{
+            Destroy(this.gameObject);
+		}
+		_instance = this;
+	}
+	
+	// Use this for initialization
+	void Start()
+	{
+		// Until Start runs, MedalsList holds whatever was assigned before, and SelectMedal needs
+		// GameLogic present.
+		MedalsList = Medals.Load();
+	}
+	
+	// Update is called once per frame
+	void Update()
+	{
+	
+	}
+	
+	public Medals MedalsList;
+	
+	public void SelectMedal(Medals.MedalInfo info)
+	{
+		GameLogic.GetInstance().SetBomberType(info.Key);
+	}
+}
