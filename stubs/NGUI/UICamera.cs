@@ -175,9 +175,9 @@ public class UICamera : MonoBehaviour
 
     /// <summary>
     /// A finger goes down on (pressed) or up from target; null is nothing, whose events go to
-    /// fallThrough. Down: OnPress(true). Up: OnPress(false), then
-    /// OnClick if the finger was not dragged and goes up from the object it went down on. Only
-    /// while onCustomInput, where set, returns true; a finger that is down is always lifted
+    /// fallThrough. Down: OnPress(true). Up: OnPress(false), then OnClick if the finger was not
+    /// dragged and goes up from the object it went down on. A finger goes down only while
+    /// onCustomInput, where set, returns true; a finger that is down is always lifted
     /// (OnPress(false)), but with no OnClick while input is blocked.
     /// </summary>
     public static void Press(GameObject target, bool pressed)

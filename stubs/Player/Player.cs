@@ -211,7 +211,7 @@ public static class Player
             foreach (GameObject g in uiRoot.GetComponentsInChildren<Transform>().Select(t => t.gameObject))
             {
                 UIWidget w = g.GetComponent<UIWidget>();
-                if (w == null || !w.enabled || w.alpha <= 0.001f) continue;
+                if (w == null || !w.enabled || w.alpha <= 0.001f || g.transform.lossyScale.x == 0f) continue;
                 string depth = new string(' ', Depth(g.transform, uiRoot) * 2);
                 string what = w is UILabel label ? " \"" + label.text.Replace("\n", "\\n") + "\"" : (w is UISprite sprite ? " " + sprite.spriteName : "");
                 Console.WriteLine(depth + g.name + what + (IsButton(g) ? " [tap]" : ""));
