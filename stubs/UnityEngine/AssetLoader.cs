@@ -116,7 +116,8 @@ namespace UnityEngine
                         continue;
                     }
                     Component comp = go.GetComponent(type);
-                    if (comp == null || comp.GetType() != type) comp = go.AddComponent(type);
+                    // Two entries of one type (the Scrim's two TweenAlpha) are two components.
+                    if (comp == null || comp.GetType() != type || ctx.fields.Any(f => f.target == comp)) comp = go.AddComponent(type);
                     ctx.fields.Add(new Pending { target = comp, json = c });
                 }
             }

@@ -1,0 +1,71 @@
+using System.Globalization;
+
+namespace Tests;
+
+public class MapTests
+{
+    static PlayerRun Map(string[] commands, params (string, string, object)[] prefs)
+    {
+        return new PlayerRun().Prefs(prefs.Prepend(("IntroDone", "i", 1)).ToArray())
+            .Run(new[] { "wait 3", "tap Title", "wait 1", "tap Missions", "wait 2" }.Concat(commands).ToArray());
+    }
+
+    /// <summary>Each `show` of the run; within it, [1..4] are the four markers' lines.</summary>
+    static string[][] Shows(PlayerRun run)
+    {
+        return run.Output.Split("\nstate ").Skip(1).Select(s => s.Split("MissionMarker(Clone)")).ToArray();
+    }
+
+    [Fact]
+    public void TheMapShowsTheMissionsLocksMedalsAndLoadsAnUnlockedOne()
+    {
+        string[][] fresh = Shows(Map(new[] { "show", "tap level_12/MissionMarker", "wait 1", "show",
+            "tap level_01/MissionMarker", "wait 0.6", "show", "wait 0.6", "show" }));
+        Assert.Equal(5, fresh[0].Length);
+        Assert.Contains("Label \"1\"", fresh[0][1]);
+        Assert.Contains("Pulse", fresh[0][1]);
+        Assert.All(fresh[0].Skip(2), m => Assert.Contains("Lock", m));
+        Assert.StartsWith("InLevelSelect", fresh[1][0]);
+        Assert.StartsWith("InLoadGame", fresh[2][0]);
+        Assert.StartsWith("InGame", fresh[3][0]);
+
+        string[] played = Shows(Map(new[] { "show" }, ("level_01.stars", "i", 2), ("level_02.stars", "i", 1), ("level_12.stars", "i", 3)))[0];
+        Assert.Contains("Bronze", played[1]);
+        Assert.Contains("Silver", played[1]);
+        Assert.DoesNotContain("Gold", played[1]);
+        Assert.Contains("Gold", played[3]);
+        Assert.DoesNotContain("Lock", string.Concat(played));
+        Assert.Equal(new[] { "1", "2", "12", "32" }, played.Skip(1).Select(m => m.Split('"')[1]));
+        Assert.Contains("Pulse", played[4]);
+    }
+
+    [Fact]
+    public void APinchZoomsTheMapAndTheMapStays()
+    {
+        // `show` prints no scale, so this sees only that the map and its markers live through the pinches.
+        PlayerRun run = Map(new[] { "pinch 1.5", "pinch 1.5", "pinch 0.5", "pinch 0.5", "show" });
+        Assert.DoesNotContain("Exception", run.Output);
+        Assert.Equal(5, Shows(run)[0].Length);
+    }
+
+    [Fact]
+    public void TheRatePromptStopsTimeAndLaterRateAndNeverAreKept()
+    {
+        (string, string, object) score = ("level_12.score", "i", 5000);
+        PlayerRun later = Map(new[] { "show", "tap Later", "wait 1", "show" }, score);
+        Assert.Contains("timeScale 0", later.Output);
+        Assert.Contains("RateThisApp", Shows(later)[0][4]);
+        Assert.DoesNotContain("RateThisApp", later.LastShow);
+        string remind = later.PrefsText.Split('\n').First(l => l.StartsWith("rtaRemind")).Split('\t')[2];
+        Assert.InRange((DateTime.Parse(remind, CultureInfo.CurrentCulture) - DateTime.Now).TotalDays, 2.99, 3.01);
+        Assert.DoesNotContain("RateThisApp", later.Run("wait 3", "tap Title", "wait 1", "tap Missions", "wait 2", "show").LastShow);
+
+        PlayerRun rate = Map(new[] { "tap Rate" }, score);
+        Assert.Contains("OpenURL market://", rate.Output);
+        Assert.Contains("rtaVersion", rate.PrefsText);
+
+        PlayerRun never = Map(new[] { "tap Never" }, score);
+        Assert.Contains("rtaVersion", never.PrefsText);
+        Assert.DoesNotContain("RateThisApp", never.Run("wait 3", "tap Title", "wait 1", "tap Missions", "wait 2", "show").LastShow);
+    }
+}
