@@ -42,10 +42,13 @@ public class MapTests
     [Fact]
     public void APinchZoomsTheMapAndTheMapStays()
     {
-        // `show` prints no scale, so this sees only that the map and its markers live through the pinches.
-        PlayerRun run = Map(new[] { "pinch 1.5", "pinch 1.5", "pinch 0.5", "pinch 0.5", "show" });
-        Assert.DoesNotContain("Exception", run.Output);
-        Assert.Equal(5, Shows(run)[0].Length);
+        PlayerRun run = Map(new[] { "pinch 1.5", "show", "pinch 1.5", "pinch 1.5", "show", "pinch 0.5", "pinch 0.5", "show" });
+        string[] shows = run.Output.Split("\nstate ").Skip(1).ToArray();
+        float Scale(string show) => float.Parse(show.Split("Map x")[1].Split(' ', '\n')[0], CultureInfo.InvariantCulture);
+        Assert.True(Scale(shows[0]) > 1f);
+        Assert.Equal(1.75f, Scale(shows[1]), 2);
+        Assert.DoesNotContain("Map x", shows[2]);
+        Assert.All(shows, s => Assert.DoesNotContain("MissionMarker(Clone) x", s));
     }
 
     [Fact]

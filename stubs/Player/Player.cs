@@ -214,7 +214,9 @@ public static class Player
                 if (w == null || !w.enabled || w.alpha <= 0.001f || g.transform.lossyScale.x == 0f) continue;
                 string depth = new string(' ', Depth(g.transform, uiRoot) * 2);
                 string what = w is UILabel label ? " \"" + label.text.Replace("\n", "\\n") + "\"" : (w is UISprite sprite ? " " + sprite.spriteName : "");
-                Console.WriteLine(depth + g.name + what + (IsButton(g) ? " [tap]" : ""));
+                float scale = g.transform.lossyScale.x;
+                string scaled = Math.Abs(scale - 1f) > 0.001f ? " x" + scale.ToString("0.###", CultureInfo.InvariantCulture) : "";
+                Console.WriteLine(depth + g.name + what + scaled + (IsButton(g) ? " [tap]" : ""));
             }
         }
         foreach (GameObject g in Tree())
