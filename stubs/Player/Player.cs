@@ -58,6 +58,7 @@ public static class Player
             case "tap":
             case "hold":
             case "release":
+                Engine.StartPending();
                 GameObject target = FindTarget(arg);
                 if (target == null)
                 {

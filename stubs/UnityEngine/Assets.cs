@@ -95,6 +95,9 @@ namespace UnityEngine
 
         public string text { get { return _text; } }
         public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(_text); } }
+
+        /// <summary>The text, as Unity's TextAsset gives it.</summary>
+        public override string ToString() { return _text; }
     }
 
     public enum FilterMode { Point, Bilinear, Trilinear }

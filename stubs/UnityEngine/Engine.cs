@@ -144,18 +144,7 @@ namespace UnityEngine
         {
             Time.Advance(FrameTime);
             Physics2D.Simulate(Time.deltaTime);
-
-            while (_toStart.Count > 0)
-            {
-                List<Behaviour> starting = _toStart.ToList();
-                _toStart.Clear();
-                foreach (Behaviour b in starting)
-                {
-                    if (b._destroyed || b._started || !b.isActiveAndEnabled) continue;
-                    b._started = true;
-                    if (b is MonoBehaviour) Messages.Call(b, "Start", null, false);
-                }
-            }
+            StartPending();
 
             List<MonoBehaviour> scripts = Running();
             foreach (MonoBehaviour mb in scripts)
@@ -188,6 +177,22 @@ namespace UnityEngine
                 string scene = _sceneToLoad;
                 _sceneToLoad = null;
                 SwapScene(scene);
+            }
+        }
+
+        /// <summary>Start for every component waiting for it: the frame's first step, and before the player's input (taps reach scripts in Update, after Start).</summary>
+        public static void StartPending()
+        {
+            while (_toStart.Count > 0)
+            {
+                List<Behaviour> starting = _toStart.ToList();
+                _toStart.Clear();
+                foreach (Behaviour b in starting)
+                {
+                    if (b._destroyed || b._started || !b.isActiveAndEnabled) continue;
+                    b._started = true;
+                    if (b is MonoBehaviour) Messages.Call(b, "Start", null, false);
+                }
             }
         }
 
