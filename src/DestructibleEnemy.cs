@@ -247,8 +247,8 @@ public class DestructibleEnemy : DestructibleBase
 
             for(int i = 0; i < hits.Length; i++)
             {
-                // Don't blow ourself up
-                if(hits[i].attachedRigidbody.gameObject == gameObject)
+                // Don't blow ourself up, nor a collider with no body (the ground)
+                if(hits[i].attachedRigidbody == null || hits[i].attachedRigidbody.gameObject == gameObject)
                 {
                     continue;
                 }

@@ -34,7 +34,7 @@ public class V2Rocket : DestructibleEnemy
 	/// _lastSweetPlay is static, so the sweetener cooldown is shared by all rockets. The first
 	/// rocket backdates it so the first sweetener isn't held back.
 	/// </summary>
-	void Awake()
+	protected override void OnAwake()
 	{
 		if (_lastSweetPlay == 0)
 		{

@@ -106,6 +106,7 @@ namespace UnityEngine
             if (json.TryGetProperty("scale", out v)) go.transform.localScale = (Vector3)Convert(v, typeof(Vector3), ctx);
             if (json.TryGetProperty("components", out v))
             {
+                List<Component> listed = new List<Component>();
                 foreach (JsonElement c in v.EnumerateArray())
                 {
                     string typeName = Str(c, "type");
@@ -115,8 +116,9 @@ namespace UnityEngine
                         Debug.LogError(ctx.file + ": unknown component type " + typeName);
                         continue;
                     }
-                    Component comp = go.GetComponent(type);
-                    if (comp == null || comp.GetType() != type) comp = go.AddComponent(type);
+                    // One added by a RequireComponent is taken; a second of a type listed twice is added.
+                    Component comp = go._components.FirstOrDefault(x => x.GetType() == type && !listed.Contains(x)) ?? go.AddComponent(type);
+                    listed.Add(comp);
                     ctx.fields.Add(new Pending { target = comp, json = c });
                 }
             }

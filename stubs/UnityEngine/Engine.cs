@@ -139,12 +139,12 @@ namespace UnityEngine
             _sceneToLoad = name;
         }
 
-        /// <summary>Runs one frame: physics, Start, Update, coroutines, LateUpdate, input reset, destruction, scene load.</summary>
+        /// <summary>Runs one frame: Start, physics, Update, coroutines, LateUpdate, input reset, destruction, scene load.</summary>
         public static void Frame()
         {
             Time.Advance(FrameTime);
-            Physics2D.Simulate(Time.deltaTime);
 
+            // Start comes before the frame's physics, as in Unity's player loop.
             while (_toStart.Count > 0)
             {
                 List<Behaviour> starting = _toStart.ToList();
@@ -156,6 +156,7 @@ namespace UnityEngine
                     if (b is MonoBehaviour) Messages.Call(b, "Start", null, false);
                 }
             }
+            Physics2D.Simulate(Time.deltaTime);
 
             List<MonoBehaviour> scripts = Running();
             foreach (MonoBehaviour mb in scripts)
