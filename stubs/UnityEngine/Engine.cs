@@ -143,8 +143,9 @@ namespace UnityEngine
         public static void Frame()
         {
             Time.Advance(FrameTime);
-            Physics2D.Simulate(Time.deltaTime);
+            // Start comes before the frame's physics, as in Unity's player loop.
             StartPending();
+            Physics2D.Simulate(Time.deltaTime);
 
             List<MonoBehaviour> scripts = Running();
             foreach (MonoBehaviour mb in scripts)
