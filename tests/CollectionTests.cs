@@ -20,7 +20,7 @@ public class CollectionTests
         Assert.Contains("UnlockAt \"25,000\"", shows[0]);
         Assert.Contains("UnlockAt \"60,000\"", shows[0]);
         Assert.Equal(2, Regex.Matches(shows[0], "Name \"Locked\"").Count);
-        Assert.Contains("Not enough money", shows[1]);
+        Assert.Contains("Not enough coins", shows[1]);
         Assert.DoesNotContain("GenPop", shows[2]);
         Assert.Contains("Are you sure?", shows[3]);
         Assert.Matches("Name \"Dive Bomber\"\\s+StaticLabel", shows[4]);

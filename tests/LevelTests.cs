@@ -40,7 +40,7 @@ public class LevelTests
         PlayerRun run = new PlayerRun().Prefs([.. Open, ("Atomic", "i", 1)]).Run([.. Enter, "tap OkButton", "tap LoadAtomic", "wait 1",
             "tap Yes", "wait 1", "show", "tap OkButton", "tap LoadAtomic", "wait 1", "show", .. Run1, "wait 3", "show", "wait 15", "show"]);
         string[] shows = Shows(run);
-        Assert.Contains("AmmoType \"Atomic Sausage\"", shows[0]);
+        Assert.Contains("AmmoType \"Atomic Bomb\"", shows[0]);
         Assert.DoesNotContain("Ammo2", shows[0]);
         Assert.DoesNotContain("GenPop", shows[1]);
         Assert.Contains("object Turret", shows[2]);
