@@ -15,6 +15,18 @@ public static class Player
 
     public static int Main(string[] args)
     {
+        Start(args);
+        string line;
+        while (!Engine.QuitRequested && (line = Console.ReadLine()) != null && Run(line))
+        {
+        }
+        PlayerPrefs.Save();
+        return 0;
+    }
+
+    /// <summary>Reads the options, runs the game's start and its first frame.</summary>
+    public static void Start(string[] args)
+    {
         for (int i = 0; i + 1 < args.Length; i++)
         {
             if (args[i] == "--data") Application.persistentDataPath = Path.GetFullPath(args[i + 1]);
@@ -29,17 +41,16 @@ public static class Player
             start.Invoke(null, null);
         }
         Engine.Frame();
+    }
 
-        string line;
-        while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
-        {
-            string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
-            if (words.Length == 0) continue;
-            if (words[0] == "quit") break;
-            Run(words[0], words.Length > 1 ? words[1].Trim() : "");
-        }
-        PlayerPrefs.Save();
-        return 0;
+    /// <summary>Runs one command line; false for `quit`.</summary>
+    public static bool Run(string line)
+    {
+        string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0) return true;
+        if (words[0] == "quit") return false;
+        Run(words[0], words.Length > 1 ? words[1].Trim() : "");
+        return true;
     }
 
     private static void Frames(int n)
