@@ -158,6 +158,37 @@ public class RuleTests(GameSession session)
         foreach (GameObject g in new[] { a, extra }) pool.PoolObject(g);
     }
 
+    [Fact]
+    public void FF_AnEnemyHitByTheGroundSmokesThenBurnsThenDies()
+    {
+        GameObject tank = GameObject.Find("Tank");
+        DestructibleEnemy enemy = tank.GetComponent<DestructibleEnemy>();
+        Rigidbody2D body = tank.GetComponent<Rigidbody2D>();
+        void Land(float speed)
+        {
+            tank.transform.position = new Vector3(0f, 1f, 0f);
+            body.velocity = new Vector2(0f, -speed);
+            session.Do("frames 6");
+        }
+
+        // The ground hurts 5 a unit of speed (more after a hang time): about 9 takes a third to two thirds of 100,
+        // light damage (light smoke).
+        Land(8f);
+        Assert.InRange(enemy._hp, 40f, 60f);
+        Assert.NotNull(tank.transform.Find("LightSmoke"));
+        Assert.Null(tank.transform.Find("HeavySmoke"));
+        // Below a third, heavy damage.
+        Land(4f);
+        Assert.InRange(enemy._hp, 10f, 30f);
+        Assert.NotNull(tank.transform.Find("HeavySmoke"));
+        // At 0 it dies and its points go to the score.
+        int score = GameLogic.GetInstance().Score;
+        Land(10f);
+        session.Do("frames 1");
+        Assert.True(tank == null);
+        Assert.True(GameLogic.GetInstance().Score >= score + 1000);
+    }
+
     /// <summary>Runs as a state's Start and asks for another state from inside it.</summary>
     class Probe
     {
