@@ -190,7 +190,6 @@ namespace UnityEngine
             if (type == typeof(Vector4)) return new Vector4(F(v, 0), F(v, 1), F(v, 2), F(v, 3));
             if (type == typeof(Quaternion)) return Quaternion.Euler(F(v, 0), F(v, 1), F(v, 2));
             if (type == typeof(Color)) return new Color(F(v, 0), F(v, 1), F(v, 2), v.GetArrayLength() > 3 ? F(v, 3) : 1f);
-            if (type == typeof(Rect)) return new Rect(F(v, 0), F(v, 1), F(v, 2), F(v, 3));
             if (type == typeof(Sprite) && v.ValueKind == JsonValueKind.Object)
             {
                 Sprite s = new Sprite { name = Str(v, "name") ?? "" };

@@ -83,7 +83,6 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone { get { return true; } }
     }
 
     public class TextAsset : Object
@@ -94,22 +93,15 @@ namespace UnityEngine
         public TextAsset(string text) { _text = text; }
 
         public string text { get { return _text; } }
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(_text); } }
 
         /// <summary>The text, as Unity's TextAsset gives it.</summary>
         public override string ToString() { return _text; }
     }
 
-    public enum FilterMode { Point, Bilinear, Trilinear }
-
-    public enum TextureWrapMode { Repeat, Clamp }
-
     public class Texture : Object
     {
         public int width { get; protected set; }
         public int height { get; protected set; }
-        public FilterMode filterMode;
-        public TextureWrapMode wrapMode;
     }
 
     public class Texture2D : Texture
@@ -132,7 +124,6 @@ namespace UnityEngine
             get { return new Bounds(new Vector3((0.5f - pivot.x) * size.x, (0.5f - pivot.y) * size.y, 0), new Vector3(size.x, size.y, 0.2f)); }
         }
 
-        public Rect rect { get { return new Rect(0, 0, size.x * 100f, size.y * 100f); } }
         public Texture2D texture { get { return null; } }
     }
 
@@ -152,7 +143,6 @@ namespace UnityEngine
         public Color color = Color.white;
         public Texture mainTexture;
         public Vector2 mainTextureOffset;
-        public Vector2 mainTextureScale = Vector2.one;
 
         public Material(Shader shader) { this.shader = shader; }
         public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; }
@@ -164,18 +154,15 @@ namespace UnityEngine
         public int[] triangles = new int[0];
         public Vector2[] uv = new Vector2[0];
         public Vector3[] normals = new Vector3[0];
-        public Color[] colors = new Color[0];
 
         public void Clear()
         {
             vertices = new Vector3[0];
             triangles = new int[0];
             uv = new Vector2[0];
-            colors = new Color[0];
         }
 
         public void RecalculateBounds() { }
-        public void RecalculateNormals() { }
     }
 
     /// <summary>Immediate drawing: there is no renderer, so nothing is drawn.</summary>
@@ -195,7 +182,6 @@ namespace UnityEngine
         public string sortingLayerName = "Default";
 
         public bool enabled { get { return _enabled; } set { _enabled = value; } }
-        public bool isVisible { get { return _enabled && gameObject.activeInHierarchy; } }
 
         /// <summary>This renderer's own material instance.</summary>
         public Material material
@@ -204,22 +190,16 @@ namespace UnityEngine
             set { _material = value; }
         }
 
-        public Material sharedMaterial { get { return material; } set { material = value; } }
-
         public virtual Bounds bounds
         {
             get { return new Bounds(transform.position, transform.lossyScale); }
         }
     }
 
-    public class MeshRenderer : Renderer { }
-
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX;
-        public bool flipY;
 
         public override Bounds bounds
         {
@@ -236,15 +216,11 @@ namespace UnityEngine
 
     public class AnimatorStateInfo
     {
-        public float normalizedTime { get; internal set; }
-        public bool IsName(string name) { return false; }
     }
 
     public abstract class StateMachineBehaviour
     {
-        public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
 
     /// <summary>No clips (art): records triggers; the exit trigger of its state calls that state's behaviours' OnStateExit.</summary>
@@ -254,9 +230,7 @@ namespace UnityEngine
         public string exitTrigger = "";
         /// <summary>The state's StateMachineBehaviour types, by name.</summary>
         public string[] behaviours = new string[0];
-        public float speed = 1f;
         private readonly HashSet<string> _triggers = new HashSet<string>();
-        private readonly Dictionary<string, object> _parameters = new Dictionary<string, object>();
         private List<StateMachineBehaviour> _instances;
 
         public void SetTrigger(string name)
@@ -271,13 +245,6 @@ namespace UnityEngine
             }
             foreach (StateMachineBehaviour b in _instances) b.OnStateExit(this, new AnimatorStateInfo(), 0);
         }
-
-        public void ResetTrigger(string name) { _triggers.Remove(name); }
-        public void SetBool(string name, bool value) { _parameters[name] = value; }
-        public bool GetBool(string name) { object v; return _parameters.TryGetValue(name, out v) && (bool)v; }
-        public void SetFloat(string name, float value) { _parameters[name] = value; }
-        public void SetInteger(string name, int value) { _parameters[name] = value; }
-        public void Play(string stateName) { _triggers.Clear(); }
     }
 
     public class AnimationCurve
@@ -287,30 +254,10 @@ namespace UnityEngine
         public AnimationCurve() { }
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-        }
-
         public int AddKey(float time, float value)
         {
             keys = keys.Concat(new[] { new Keyframe(time, value) }).OrderBy(k => k.time).ToArray();
             return Array.FindIndex(keys, k => k.time == time);
-        }
-
-        public float Evaluate(float time)
-        {
-            if (keys.Length == 0) return 0f;
-            if (time <= keys[0].time) return keys[0].value;
-            for (int i = 1; i < keys.Length; i++)
-            {
-                if (time <= keys[i].time)
-                {
-                    Keyframe a = keys[i - 1], b = keys[i];
-                    return Mathf.Lerp(a.value, b.value, (time - a.time) / (b.time - a.time));
-                }
-            }
-            return keys[keys.Length - 1].value;
         }
     }
 
@@ -327,7 +274,6 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public float duration = 1f;
-        public bool playOnAwake = true;
         public float playbackSpeed = 1f;
         private float _startedAt = -1f;
         private bool _stopped = true;
@@ -349,19 +295,9 @@ namespace UnityEngine
             public MinMaxCurve size;
         }
 
-        public class MainModule
-        {
-            private readonly ParticleSystem _system;
-            internal MainModule(ParticleSystem system) { _system = system; }
-            public float duration { get { return _system.duration; } set { _system.duration = value; } }
-            public float simulationSpeed = 1f;
-        }
-
         public SizeOverLifetimeModule sizeOverLifetime { get { return _sizeOverLifetime ?? (_sizeOverLifetime = new SizeOverLifetimeModule()); } }
-        public MainModule main { get { return new MainModule(this); } }
 
         public bool isPlaying { get { return !_stopped && Time.time - _startedAt < duration; } }
-        public bool isStopped { get { return !isPlaying; } }
 
         public void Play() { Play(true); }
 
@@ -376,7 +312,6 @@ namespace UnityEngine
         public void Clear() { _stopped = true; }
         public bool IsAlive() { return isPlaying; }
         public bool IsAlive(bool withChildren) { return isPlaying; }
-        public void Simulate(float t) { }
     }
 
     /// <summary>Keeps clip, volume, pitch and playing; nothing sounds.</summary>
@@ -386,15 +321,12 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
-        public bool mute;
-        public bool playOnAwake;
         private bool _playing;
 
         public bool isPlaying { get { return _playing; } }
 
         public void Play() { _playing = clip != null; }
         public void Stop() { _playing = false; }
-        public void Pause() { _playing = false; }
 
         public void PlayOneShot(AudioClip oneShot) { PlayOneShot(oneShot, 1f); }
 

@@ -223,7 +223,6 @@ namespace UnityEngine
             {
                 if (!root._dontDestroyOnLoad) DestroyNow(root);
             }
-            SceneManagement.SceneManager.SetActive(name);
             AssetLoader.LoadScene(file);
         }
     }

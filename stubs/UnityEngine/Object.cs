@@ -20,8 +20,6 @@ namespace UnityEngine
 
         public virtual string name { get { return _name; } set { _name = value; } }
 
-        public int GetInstanceID() { return _id; }
-
         public static bool operator ==(Object a, Object b)
         {
             bool aNull = ReferenceEquals(a, null) || a._destroyed;
@@ -42,12 +40,6 @@ namespace UnityEngine
         {
             if (obj == null) return;
             Engine.Destroy(obj, t);
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            if (obj == null) return;
-            Engine.DestroyNow(obj);
         }
 
         public static void DontDestroyOnLoad(Object target)
@@ -155,8 +147,6 @@ namespace UnityEngine
             else if (wasActive && !activeInHierarchy) Engine.Deactivate(this);
         }
 
-        public bool CompareTag(string t) { return tag == t; }
-
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
         public Component AddComponent(Type type)
@@ -213,17 +203,6 @@ namespace UnityEngine
             return Descendants(this, includeInactive).SelectMany(g => g._components).Where(c => !c._destroyed && c is T).Cast<T>().ToArray();
         }
 
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = _transform; t != null; t = t.parent)
-            {
-                if (!t.gameObject.activeInHierarchy) continue;
-                T c = t.gameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default(T);
-        }
-
         /// <summary>The object and its descendants in tree order; inactive ones only where asked.</summary>
         internal static IEnumerable<GameObject> Descendants(GameObject root, bool includeInactive)
         {
@@ -253,18 +232,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return Engine.LiveObjects().FirstOrDefault(go => go.activeInHierarchy && go.tag == tag);
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Engine.LiveObjects().Where(go => go.activeInHierarchy && go.tag == tag).ToArray();
         }
 
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
@@ -298,13 +265,6 @@ namespace UnityEngine
         public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
 
         public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
-
-        public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-        {
-            foreach (GameObject g in Descendants(this, false).ToList()) Messages.Send(g, methodName, value);
-        }
-
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
     }
 
     public class Component : Object
@@ -325,8 +285,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive) { return _gameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return _gameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return _gameObject.GetComponentInParent<T>(); }
-        public bool CompareTag(string t) { return _gameObject.tag == t; }
 
         public void SendMessage(string methodName) { _gameObject.SendMessage(methodName); }
         public void SendMessage(string methodName, object value) { _gameObject.SendMessage(methodName, value); }
@@ -334,7 +292,6 @@ namespace UnityEngine
         public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { _gameObject.SendMessageUpwards(methodName, value, options); }
         public void SendMessageUpwards(string methodName, SendMessageOptions options) { _gameObject.SendMessageUpwards(methodName, null, options); }
         public void SendMessageUpwards(string methodName, object value) { _gameObject.SendMessageUpwards(methodName, value); }
-        public void BroadcastMessage(string methodName, object value, SendMessageOptions options) { _gameObject.BroadcastMessage(methodName, value, options); }
     }
 
     public class Behaviour : Component
@@ -365,8 +322,6 @@ namespace UnityEngine
     {
         internal readonly List<Coroutine> _coroutines = new List<Coroutine>();
 
-        public bool useGUILayout = true;
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (!_gameObject.activeInHierarchy)
@@ -392,23 +347,7 @@ namespace UnityEngine
             }
             IEnumerator routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
             Coroutine c = StartCoroutine(routine);
-            if (c != null) c.methodName = methodName;
             return c;
-        }
-
-        public void StopCoroutine(string methodName)
-        {
-            foreach (Coroutine c in _coroutines.Where(c => c.methodName == methodName).ToList()) c.Stop();
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in _coroutines.Where(c => c.IsRunning(routine)).ToList()) c.Stop();
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null) routine.Stop();
         }
 
         public void StopAllCoroutines()
@@ -426,8 +365,6 @@ namespace UnityEngine
             if (time > 0f) yield return new WaitForSeconds(time);
             Messages.Send(this, methodName, null);
         }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class Transform : Component, IEnumerable
@@ -486,24 +423,11 @@ namespace UnityEngine
         public int childCount { get { return _children.Count; } }
         public Transform GetChild(int index) { return _children[index]; }
         public IEnumerator GetEnumerator() { return _children.ToList().GetEnumerator(); }
-        public int GetSiblingIndex() { return _parent != null ? _parent._children.IndexOf(this) : 0; }
-
-        public void SetAsLastSibling()
-        {
-            if (_parent == null) return;
-            _parent._children.Remove(this);
-            _parent._children.Add(this);
-        }
 
         public bool IsChildOf(Transform p)
         {
             for (Transform t = this; t != null; t = t._parent) if (t == p) return true;
             return false;
-        }
-
-        public void DetachChildren()
-        {
-            foreach (Transform c in _children.ToList()) c.SetParent(null, true);
         }
 
         /// <summary>A child by name, or by a path of names separated by '/'.</summary>
@@ -517,8 +441,6 @@ namespace UnityEngine
             }
             return t;
         }
-
-        public Transform FindChild(string path) { return Find(path); }
 
         public Matrix4x4 localToWorldMatrix
         {
@@ -580,14 +502,9 @@ namespace UnityEngine
 
         public void Rotate(Vector3 axis, float angle) { localRotation = localRotation * Quaternion.AngleAxis(angle, axis); }
 
-        public void Translate(Vector3 translation) { position = position + rotation * translation; }
-
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-
         public Vector3 TransformPoint(Vector3 p) { return localToWorldMatrix.MultiplyPoint3x4(p); }
         public Vector3 InverseTransformPoint(Vector3 p) { return worldToLocalMatrix.MultiplyPoint3x4(p); }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
     }
 
     /// <summary>Finds and calls a script's messages by name, as Unity does.</summary>
@@ -656,7 +573,6 @@ namespace UnityEngine
         private readonly MonoBehaviour _owner;
         private readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
         private object _waitFor;
-        internal string methodName;
         internal bool finished;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
@@ -664,8 +580,6 @@ namespace UnityEngine
             _owner = owner;
             _stack.Push(routine);
         }
-
-        internal bool IsRunning(IEnumerator routine) { return _stack.Contains(routine); }
 
         internal void Stop()
         {
@@ -679,9 +593,7 @@ namespace UnityEngine
             switch (_waitFor)
             {
                 case WaitForSeconds w: return Time.time >= w.until;
-                case WaitForSecondsRealtime w: return Time.realtimeSinceStartup >= w.until;
                 case Coroutine c: return c.finished;
-                case CustomYieldInstruction c: return !c.keepWaiting;
                 default: return true;
             }
         }
@@ -720,7 +632,6 @@ namespace UnityEngine
                     continue;
                 }
                 if (y is WaitForSeconds w) w.until = Time.time + w.seconds;
-                if (y is WaitForSecondsRealtime r) r.until = Time.realtimeSinceStartup + r.seconds;
                 _waitFor = y;
                 return;
             }
@@ -733,39 +644,5 @@ namespace UnityEngine
         internal float until;
 
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
-    }
-
-    public class WaitForSecondsRealtime : YieldInstruction
-    {
-        internal readonly float seconds;
-        internal float until;
-
-        public WaitForSecondsRealtime(float time) { seconds = time; }
-    }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public void Reset() { }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-        public WaitUntil(Func<bool> predicate) { _predicate = predicate; }
-        public override bool keepWaiting { get { return !_predicate(); } }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-        public WaitWhile(Func<bool> predicate) { _predicate = predicate; }
-        public override bool keepWaiting { get { return _predicate(); } }
     }
 }

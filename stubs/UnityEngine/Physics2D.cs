@@ -11,27 +11,18 @@ namespace UnityEngine
 
     public enum RigidbodyType2D { Dynamic, Kinematic, Static }
 
-    public enum RigidbodySleepMode2D { NeverSleep, StartAwake, StartAsleep }
-
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
         public float angularVelocity;
         public float mass = 1f;
         public float gravityScale = 1f;
-        public float drag;
         public float angularDrag = 0.05f;
         public bool isKinematic;
         public bool simulated = true;
         public bool freezeRotation;
         [SerializeField]
         private float _inertia;
-
-        public RigidbodyType2D bodyType
-        {
-            get { return isKinematic ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
-            set { isKinematic = value != RigidbodyType2D.Dynamic; }
-        }
 
         /// <summary>A box's moment of inertia from its collider, unless one was set.</summary>
         public float inertia
@@ -77,19 +68,8 @@ namespace UnityEngine
             angularVelocity += torque / inertia * Mathf.Rad2Deg * (mode == ForceMode2D.Force ? Time.fixedDeltaTime : 1f);
         }
 
-        public void AddForceAtPosition(Vector2 force, Vector2 point, ForceMode2D mode)
-        {
-            AddForce(force, mode);
-            Vector2 arm = point - position;
-            AddTorque(arm.x * force.y - arm.y * force.x, mode);
-        }
-
-        public void MovePosition(Vector2 p) { position = p; }
-        public void MoveRotation(float angle) { rotation = angle; }
         public bool IsSleeping() { return velocity.sqrMagnitude < 0.0001f && Math.Abs(angularVelocity) < 0.01f; }
         public bool IsAwake() { return !IsSleeping(); }
-        public void Sleep() { velocity = Vector2.zero; angularVelocity = 0f; }
-        public void WakeUp() { }
 
         internal bool Moves { get { return !isKinematic && simulated && gameObject.activeInHierarchy; } }
     }
@@ -131,51 +111,25 @@ namespace UnityEngine
                 return new Bounds(new Vector3(c.x, c.y, 0), new Vector3(WorldSize.x, WorldSize.y, 0));
             }
         }
-
-        public bool OverlapPoint(Vector2 point)
-        {
-            Bounds b = bounds;
-            return point.x >= b.min.x && point.x <= b.max.x && point.y >= b.min.y && point.y <= b.max.y;
-        }
-
-        public bool IsTouching(Collider2D other) { return Physics2D.Touching(this, other); }
     }
 
     public class BoxCollider2D : Collider2D { }
 
-    public class CircleCollider2D : Collider2D
-    {
-        public float radius
-        {
-            get { return size.x / 2f; }
-            set { size = new Vector2(value * 2f, value * 2f); }
-        }
-    }
-
     public class PolygonCollider2D : Collider2D { }
-
-    public class EdgeCollider2D : Collider2D { }
 
     public struct ContactPoint2D
     {
         public Vector2 point { get; internal set; }
-        public Vector2 normal { get; internal set; }
-        public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
     }
 
     /// <summary>What the receiving object learns of a collision: the other object and the relative velocity.</summary>
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
-        public Rigidbody2D rigidbody { get { return collider.attachedRigidbody; } }
-        public Rigidbody2D otherRigidbody { get { return otherCollider.attachedRigidbody; } }
         public GameObject gameObject { get { return collider.gameObject; } }
         public Transform transform { get { return collider.transform; } }
         public Vector2 relativeVelocity { get; internal set; }
         public ContactPoint2D[] contacts { get; internal set; }
-        public bool enabled { get { return true; } }
     }
 
     public static class Physics2D
@@ -196,8 +150,6 @@ namespace UnityEngine
             return a.min.x < b.max.x + slack && a.max.x > b.min.x - slack && a.min.y < b.max.y + slack && a.max.y > b.min.y - slack;
         }
 
-        internal static bool Touching(Collider2D a, Collider2D b) { return _touching.Contains((a, b)) || _touching.Contains((b, a)); }
-
         /// <summary>Runs the fixed steps that the scaled frame time covers.</summary>
         internal static void Simulate(float deltaTime)
         {
@@ -217,7 +169,6 @@ namespace UnityEngine
                 if (!rb.isKinematic)
                 {
                     rb.velocity += gravity * rb.gravityScale * dt;
-                    rb.velocity *= Math.Max(0f, 1f - rb.drag * dt);
                     rb.angularVelocity *= Math.Max(0f, 1f - rb.angularDrag * dt);
                 }
                 rb.position += rb.velocity * dt;
@@ -271,9 +222,8 @@ namespace UnityEngine
             Collision2D collision = new Collision2D
             {
                 collider = other,
-                otherCollider = self,
                 relativeVelocity = relative,
-                contacts = new[] { new ContactPoint2D { point = point, normal = ((Vector2)(self.bounds.center - other.bounds.center)).normalized, collider = other, otherCollider = self } }
+                contacts = new[] { new ContactPoint2D { point = point } }
             };
             GameObject target = self.attachedRigidbody != null ? self.attachedRigidbody.gameObject : self.gameObject;
             Messages.Send(target, "OnCollisionEnter2D", collision);
@@ -295,8 +245,6 @@ namespace UnityEngine
             float dy = Math.Max(b.min.y - p.y, Math.Max(0f, p.y - b.max.y));
             return dx * dx + dy * dy <= radius * radius;
         }
-
-        public static Collider2D OverlapCircle(Vector2 point, float radius) { return OverlapCircleAll(point, radius).FirstOrDefault(); }
 
         public static int OverlapAreaNonAlloc(Vector2 pointA, Vector2 pointB, Collider2D[] results) { return OverlapAreaNonAlloc(pointA, pointB, results, -1); }
 

@@ -19,11 +19,7 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time; } }
         public static float fixedDeltaTime = 0.02f;
-        public static float fixedTime { get { return time; } }
-        public static int frameCount { get; private set; }
-        public static float smoothDeltaTime { get { return deltaTime; } }
 
         public static float timeScale
         {
@@ -33,7 +29,6 @@ namespace UnityEngine
 
         internal static void Advance(float dt)
         {
-            frameCount++;
             unscaledDeltaTime = dt;
             unscaledTime += dt;
             deltaTime = dt * _timeScale;
@@ -49,7 +44,6 @@ namespace UnityEngine
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     /// <summary>What the device pressed this frame; the player sets it, Input reads it, the frame's end clears it.</summary>
@@ -58,9 +52,6 @@ namespace UnityEngine
         private static readonly HashSet<string> _buttonsDown = new HashSet<string>();
         private static readonly HashSet<KeyCode> _keysDown = new HashSet<KeyCode>();
         private static Touch[] _touches = new Touch[0];
-
-        public static bool simulateMouseWithTouches = true;
-        public static bool multiTouchEnabled = true;
 
         /// <summary>The player presses a button for the coming frame.</summary>
         public static void PressButton(string name) { _buttonsDown.Add(name); }
@@ -81,10 +72,8 @@ namespace UnityEngine
 
         public static bool GetButtonDown(string name) { return _buttonsDown.Contains(name); }
         public static bool GetButton(string name) { return _buttonsDown.Contains(name); }
-        public static bool GetButtonUp(string name) { return false; }
         public static bool GetKeyDown(KeyCode key) { return _keysDown.Contains(key); }
         public static bool GetKey(KeyCode key) { return _keysDown.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return false; }
 
         public static bool GetKeyDown(string name)
         {
@@ -100,9 +89,6 @@ namespace UnityEngine
             return 0f;
         }
 
-        public static float GetAxisRaw(string name) { return GetAxis(name); }
-
-        public static int touchCount { get { return _touches.Length; } }
         public static Touch[] touches { get { return _touches.ToArray(); } }
         public static Touch GetTouch(int index) { return _touches[index]; }
 
@@ -111,7 +97,6 @@ namespace UnityEngine
 
         public static bool GetMouseButton(int button) { return button == 0 && _touches.Length > 0; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && _touches.Any(t => t.phase == TouchPhase.Began); }
-        public static bool GetMouseButtonUp(int button) { return button == 0 && _touches.Any(t => t.phase == TouchPhase.Ended); }
 
         public static void ResetInputAxes()
         {
@@ -124,20 +109,7 @@ namespace UnityEngine
     {
         public static int width { get { return 1280; } }
         public static int height { get { return 720; } }
-        public static float dpi { get { return 320f; } }
-        public static bool fullScreen { get { return true; } set { } }
-        public static int sleepTimeout;
     }
-
-    public static class SleepTimeout
-    {
-        public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
-    }
-
-    public enum RuntimePlatform { Android, IPhonePlayer, WindowsPlayer, OSXPlayer, LinuxPlayer, WindowsEditor, OSXEditor }
-
-    public enum SystemLanguage { English, Spanish, French, Italian, German, Unknown }
 
     public static class Application
     {
@@ -158,12 +130,7 @@ namespace UnityEngine
             set { _persistentDataPath = value; }
         }
 
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-        public static bool isMobilePlatform { get { return true; } }
-        public static bool isEditor { get { return false; } }
         public static string version { get { return "1.0"; } }
-        public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
-        public static int targetFrameRate = 30;
 
         public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 
@@ -181,7 +148,6 @@ namespace UnityEngine
         public static string deviceName { get { return "Console Player"; } }
         public static DeviceType deviceType { get { return DeviceType.Handheld; } }
         public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
-        public static string deviceUniqueIdentifier { get { return Environment.MachineName; } }
     }
 
     /// <summary>PlayerPrefs.txt under persistentDataPath, one key a line: key TAB i|f|s TAB value.</summary>
@@ -225,7 +191,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue) { object v; return Values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void DeleteKey(string key) { Values.Remove(key); }
-        public static void DeleteAll() { Values.Clear(); }
 
         public static void Save()
         {
@@ -243,10 +208,7 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild { get { return false; } }
-
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogFormat(string format, params object[] args) { Console.WriteLine(format, args); }
         public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
         public static void LogException(Exception e) { Console.WriteLine("Exception: " + e); }
@@ -266,43 +228,16 @@ namespace UnityEngine
         public static Color color;
         public static void DrawLine(Vector3 from, Vector3 to) { }
         public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawSphere(Vector3 center, float radius) { }
-        public static void DrawWireCube(Vector3 center, Vector3 size) { }
-        public static void DrawIcon(Vector3 center, string name) { }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class SerializeField : Attribute { }
 
     [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HideInInspector : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Field)]
     public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
 
     [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-
-    [AttributeUsage(AttributeTargets.Field)]
     public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class MultilineAttribute : Attribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int min, int max) { } }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class ExecuteInEditMode : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class DisallowMultipleComponent : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
@@ -314,14 +249,11 @@ namespace UnityEngine
         public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
     }
 
-    public enum RuntimeInitializeLoadType { AfterSceneLoad, BeforeSceneLoad }
-
     /// <summary>The player runs every static method so marked once, at its start.</summary>
     [AttributeUsage(AttributeTargets.Method)]
     public sealed class RuntimeInitializeOnLoadMethodAttribute : Attribute
     {
         public RuntimeInitializeOnLoadMethodAttribute() { }
-        public RuntimeInitializeOnLoadMethodAttribute(RuntimeInitializeLoadType loadType) { }
     }
 
     public static class LayerMask
@@ -329,35 +261,13 @@ namespace UnityEngine
         private static readonly string[] _names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Ground" };
 
         public static int NameToLayer(string layerName) { return Array.IndexOf(_names, layerName); }
-
-        public static string LayerToName(int layer) { return layer >= 0 && layer < _names.Length ? _names[layer] : ""; }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string n in layerNames)
-            {
-                int l = NameToLayer(n);
-                if (l >= 0) mask |= 1 << l;
-            }
-            return mask;
-        }
     }
-
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
     /// <summary>An orthographic camera: projections from orthographicSize and aspect; nothing renders.</summary>
     public class Camera : Behaviour
     {
         public bool orthographic = true;
         public float orthographicSize = 5f;
-        public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
-        public float depth;
-        public int cullingMask = -1;
-        public Color backgroundColor = Color.black;
-        public CameraClearFlags clearFlags = CameraClearFlags.SolidColor;
 
         public static Camera main
         {
@@ -368,8 +278,6 @@ namespace UnityEngine
         }
 
         public float aspect { get { return (float)Screen.width / Screen.height; } }
-        public int pixelWidth { get { return Screen.width; } }
-        public int pixelHeight { get { return Screen.height; } }
 
         public Vector3 ScreenToWorldPoint(Vector3 p)
         {
@@ -384,14 +292,6 @@ namespace UnityEngine
             float halfH = orthographicSize, halfW = orthographicSize * aspect;
             return new Vector3(((p.x - c.x) / halfW + 1f) / 2f * Screen.width, ((p.y - c.y) / halfH + 1f) / 2f * Screen.height, p.z - c.z);
         }
-
-        public Vector3 ViewportToWorldPoint(Vector3 p) { return ScreenToWorldPoint(new Vector3(p.x * Screen.width, p.y * Screen.height, p.z)); }
-
-        public Vector3 WorldToViewportPoint(Vector3 p)
-        {
-            Vector3 s = WorldToScreenPoint(p);
-            return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
-        }
     }
 
     public class Skybox : Behaviour
@@ -402,20 +302,8 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; internal set; }
-        public bool IsValid() { return name != null; }
-    }
-
     public static class SceneManager
     {
-        private static Scene _active = new Scene { name = "" };
-
-        internal static void SetActive(string name) { _active = new Scene { name = name }; }
-
-        public static Scene GetActiveScene() { return _active; }
-
         /// <summary>Takes effect at the end of the frame.</summary>
         public static void LoadScene(string sceneName) { Engine.LoadScene(sceneName); }
     }
