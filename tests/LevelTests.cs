@@ -30,6 +30,9 @@ public class LevelTests
         Assert.Contains("Analytics Begin Level {Area=01, Level=level_02}", run.Output);
         Assert.Matches(@"Analytics Level Complete \{Area=01, Level=level_02, Score=\d+, Bombs Left=2\}", run.Output);
         Assert.Equal(2, Regex.Matches(run.Output, "Sound BombBonus").Count);
+        // Each of the two unused bombs is cashed in for 10,000 after the level is won.
+        int won = int.Parse(Regex.Match(run.Output, @"Level Complete \{[^}]*Score=(\d+)").Groups[1].Value);
+        Assert.Contains("Score \"" + (won + 20000).ToString("N0", System.Globalization.CultureInfo.InvariantCulture) + "\"", run.LastShow);
         Assert.StartsWith("state InResults", run.LastShow);
         Assert.DoesNotContain("object Turret", run.LastShow);
     }

@@ -119,9 +119,20 @@ public class RuleTests(GameSession session)
         Assert.True(game.StarThresholds[2] >= enemies + 2000);
         Assert.Equal((game.StarThresholds[0] + game.StarThresholds[2]) / 2, game.StarThresholds[1]);
 
-        // A 1 x 1 wooden crate is worth 10 a square unit: at least 10, in tens.
+        // Wood is worth 10 a square unit of the sprite: at least 10, in tens.
         DestructibleScenery crate = GameObject.Find("Crate").GetComponent<DestructibleScenery>();
         Assert.Equal(10, crate.Score);
+        int ScoreAtScale(float x, float y)
+        {
+            crate.transform.localScale = new Vector3(x, y, 1f);
+            DestructibleScenery copy = UnityEngine.Object.Instantiate(crate, new Vector3(0f, 60f, 0f), Quaternion.identity);
+            UnityEngine.Object.Destroy(copy.gameObject);
+            crate.transform.localScale = Vector3.one;
+            return copy.Score;
+        }
+        Assert.Equal(20, ScoreAtScale(2.9f, 1f));
+        Assert.Equal(10, ScoreAtScale(0.5f, 0.5f));
+        session.Do("frames 1");
 
         CameraController camera = Camera.main.GetComponent<CameraController>();
         float half = camera.ClampCameraTargetPos(new Vector3(-1e4f, 0, 0)).x - camera.MinX;
