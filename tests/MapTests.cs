@@ -37,6 +37,12 @@ public class MapTests
         Assert.DoesNotContain("Lock", string.Concat(played));
         Assert.Equal(new[] { "1", "2", "12", "32" }, played.Skip(1).Select(m => m.Split('"')[1]));
         Assert.Contains("Pulse", played[4]);
+
+        // Back from level_02, the view centres on it, the last played, rather than on level_32.
+        string[] back = Shows(Map(new[] { "tap level_02/MissionMarker", "wait 3", "tap PauseButton", "wait 1", "tap Levels", "wait 3", "show" },
+            ("level_01.stars", "i", 2), ("level_02.stars", "i", 1), ("level_12.stars", "i", 3)))[0];
+        Assert.Contains("Pulse", back[2]);
+        Assert.DoesNotContain("Pulse", back[4]);
     }
 
     [Fact]
