@@ -46,6 +46,7 @@ public class InputManager : MonoBehaviour
 		/// </summary>
 		private int mDownId = int.MinValue;
 		private Vector2 mDragDelta = Vector2.zero;
+		private UICamera.ControlScheme mScheme = UICamera.currentScheme;
 
 		//-------------------------------------------------------------------
 		protected InputManager ()
@@ -188,6 +189,14 @@ public class InputManager : MonoBehaviour
 						// Only the most recently subscribed listener runs, so the topmost screen
 						// handles back.
 						backPressedEvent.GetInvocationList () [backPressedEvent.GetInvocationList ().Length - 1].DynamicInvoke ();
+				}
+
+				// Tell the screens when the player switches between touch and controller.
+				if (UICamera.currentScheme != mScheme) {
+						mScheme = UICamera.currentScheme;
+						if (controlChangedEvent != null) {
+								controlChangedEvent (mScheme);
+						}
 				}
 
 				// One-frame flags are cleared in LateUpdate so they stay readable for the whole

@@ -58,6 +58,8 @@ public class UICamera : MonoBehaviour
     private static readonly List<UICamera> _cameras = new List<UICamera>();
     private static GameObject _selected;
     private static GameObject _hovered;
+    /// <summary>What "Submit" went down on; it is clicked when the button comes up.</summary>
+    private static GameObject _submitted;
 
     public bool allowMultiTouch = true;
     public bool useMouse = true;
@@ -284,7 +286,10 @@ public class UICamera : MonoBehaviour
 
     /// <summary>
     /// Arrow keys (controller or keyboard) go to the selected object (else fallThrough) as
-    /// OnKey(key), and make the scheme Controller.
+    /// OnKey(key); the first one while nothing active is selected selects the screen's
+    /// UIKeyNavigation that startsSelected instead, where there is one. "Submit" going down gives the
+    /// selected object OnPress(true); coming up, OnPress(false), then OnClick while input is allowed,
+    /// as a tap does (an object that is gone by then gets neither). Both make the scheme Controller.
     /// </summary>
     private void Update()
     {
@@ -298,22 +303,58 @@ public class UICamera : MonoBehaviour
             {
                 continue;
             }
-            if (currentScheme != ControlScheme.Controller)
+            UseController();
+            if (!NGUITools.GetActive(selectedObject))
             {
-                // The controller's focus becomes what the scripts last hovered (their default
-                // controller object), else what is selected; from now on the two are the same.
-                currentScheme = ControlScheme.Controller;
-                if (NGUITools.GetActive(hoveredObject))
+                UIKeyNavigation first = UIKeyNavigation.FirstSelected();
+                if (first != null)
                 {
-                    selectedObject = hoveredObject;
-                }
-                else if (selectedObject != null)
-                {
-                    hoveredObject = selectedObject;
+                    selectedObject = first.gameObject;
+                    continue;
                 }
             }
             GameObject target = selectedObject != null ? selectedObject : fallThrough;
             Notify(target, "OnKey", ArrowKeys[i]);
+        }
+        if (Input.GetButtonDown("Submit") && InputAllowed())
+        {
+            UseController();
+            if (NGUITools.GetActive(selectedObject))
+            {
+                _submitted = selectedObject;
+                Notify(_submitted, "OnPress", true);
+            }
+        }
+        else if (Input.GetButtonUp("Submit") && _submitted != null)
+        {
+            GameObject pressed = _submitted;
+            _submitted = null;
+            Notify(pressed, "OnPress", false);
+            if (InputAllowed())
+            {
+                Notify(pressed, "OnClick", null);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Makes the scheme Controller. The controller's focus becomes what the scripts last hovered
+    /// (their default controller object), else what is selected; from then on the two are the same.
+    /// </summary>
+    private static void UseController()
+    {
+        if (currentScheme == ControlScheme.Controller)
+        {
+            return;
+        }
+        currentScheme = ControlScheme.Controller;
+        if (NGUITools.GetActive(hoveredObject))
+        {
+            selectedObject = hoveredObject;
+        }
+        else if (selectedObject != null)
+        {
+            hoveredObject = selectedObject;
         }
     }
 
@@ -354,10 +395,45 @@ public class UICamera : MonoBehaviour
 /// </summary>
 public class UIKeyNavigation : MonoBehaviour
 {
+    private static readonly List<UIKeyNavigation> _startsSelected = new List<UIKeyNavigation>();
+
+    /// <summary>The screen's first focus: selected when it starts under a controller.</summary>
+    public bool startsSelected;
     public GameObject onUp;
     public GameObject onDown;
     public GameObject onLeft;
     public GameObject onRight;
+
+    /// <summary>The active UIKeyNavigation that startsSelected, the last one started first; else null.</summary>
+    public static UIKeyNavigation FirstSelected()
+    {
+        for (int i = _startsSelected.Count - 1; i >= 0; i--)
+        {
+            if (_startsSelected[i] != null && _startsSelected[i].enabled && NGUITools.GetActive(_startsSelected[i].gameObject))
+            {
+                return _startsSelected[i];
+            }
+        }
+        return null;
+    }
+
+    private void Start()
+    {
+        if (!startsSelected)
+        {
+            return;
+        }
+        _startsSelected.Add(this);
+        if (UICamera.currentScheme == UICamera.ControlScheme.Controller)
+        {
+            UICamera.selectedObject = gameObject;
+        }
+    }
+
+    private void OnDestroy()
+    {
+        _startsSelected.Remove(this);
+    }
 
     private void OnKey(KeyCode key)
     {

@@ -91,7 +91,7 @@ public static class Player
                 break;
             case "press":
                 Input.PressButton(arg);
-                Frames(1);
+                Frames(2);
                 break;
             case "key":
                 KeyCode key;

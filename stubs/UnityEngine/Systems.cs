@@ -50,6 +50,7 @@ namespace UnityEngine
     public static class Input
     {
         private static readonly HashSet<string> _buttonsDown = new HashSet<string>();
+        private static readonly HashSet<string> _buttonsUp = new HashSet<string>();
         private static readonly HashSet<KeyCode> _keysDown = new HashSet<KeyCode>();
         private static Touch[] _touches = new Touch[0];
 
@@ -62,8 +63,11 @@ namespace UnityEngine
         /// <summary>The player's fingers for the coming frame.</summary>
         public static void SetTouches(params Touch[] touches) { _touches = touches; }
 
+        /// <summary>A button pressed this frame is released in the next one.</summary>
         internal static void EndFrame()
         {
+            _buttonsUp.Clear();
+            _buttonsUp.UnionWith(_buttonsDown);
             _buttonsDown.Clear();
             _keysDown.Clear();
             _touches = _touches.Where(t => t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled)
@@ -72,6 +76,7 @@ namespace UnityEngine
 
         public static bool GetButtonDown(string name) { return _buttonsDown.Contains(name); }
         public static bool GetButton(string name) { return _buttonsDown.Contains(name); }
+        public static bool GetButtonUp(string name) { return _buttonsUp.Contains(name); }
         public static bool GetKeyDown(KeyCode key) { return _keysDown.Contains(key); }
         public static bool GetKey(KeyCode key) { return _keysDown.Contains(key); }
 
