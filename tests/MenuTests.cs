@@ -41,7 +41,12 @@ public class MenuTests
     [Fact]
     public void TheTitleOpensTheMainMenuOnATapOrSubmit()
     {
-        Assert.Equal(new[] { "InTitle", "InMainMenu" }, States(Second("wait 3", "show", "tap Title", "wait 1", "show")));
+        PlayerRun title = Second("wait 3", "show", "tap Title", "wait 1", "show");
+        Assert.Equal(new[] { "InTitle", "InMainMenu" }, States(title));
+        Assert.Contains("TapToStart \"Tap to start\"", Shows(title)[0]);
+        Assert.Contains("Sound Title1\nSound Title2\nSound Sausage\nSound Wings\n", title.Output);
+        // Reopened under a controller, the title asks for the button.
+        Assert.Contains("TapToStart \"Press the button to start\"", Second("wait 3", "tap Title", "wait 1", "key DownArrow", "back", "wait 3", "show").LastShow);
         Assert.Equal(new[] { "InMainMenu" }, States(Second("wait 3", "press Submit", "wait 1", "show")));
     }
 
