@@ -25,5 +25,13 @@ public class ControllerTests
         // A switch from touch to the d-pad gives the main menu's focus back.
         PlayerRun touched = MenuTests.Second("wait 3", "tap Title", "wait 1", "key RightArrow", "show");
         Assert.Contains("Missions ButtonMissionsPress", touched.LastShow);
+
+        // The d-pad reaches the atomic bomb from Go, and Yes from the confirmation's first focus, No.
+        PlayerRun atomic = new PlayerRun().Prefs(("IntroDone", "i", 1), ("level_01.stars", "i", 3), ("Atomic", "i", 2)).Run("wait 3",
+            "key DownArrow", "press Submit", "wait 1", "press Submit", "wait 2", "press Submit", "wait 3", "press Submit", "wait 1",
+            "key LeftArrow", "press Submit", "wait 1", "show", "key LeftArrow", "press Submit", "wait 1", "show");
+        Assert.Contains("No gen_button_red_press", MenuTests.Shows(atomic)[0]);
+        Assert.Contains("Ammo1 hud_icn_AtomicSausage", atomic.LastShow);
+        Assert.Contains("Atomic\ti\t1", atomic.PrefsText);
     }
 }

@@ -36,6 +36,7 @@ public class MenuTests
 
         PlayerRun skip = new PlayerRun().Run("wait 3", "tap Skip", "wait 3", "show", "quit");
         Assert.Equal(new[] { "InTitle" }, States(skip));
+        Assert.DoesNotContain("Fade Black", skip.LastShow);
     }
 
     [Fact]
