@@ -285,8 +285,8 @@ public class CameraController : MonoBehaviour
         if (ShakeIntensity > 0)
         {
             // Shake offsets from the position saved when it began, not the current one, so
-            // repeated frames do not drift.
-            transform.position = PreShakePosition + Random.insideUnitSphere * ShakeIntensity;
+            // repeated frames do not drift; the clamp below still keeps it inside the level.
+            finalPos = PreShakePosition + Random.insideUnitSphere * ShakeIntensity;
             transform.rotation = new Quaternion(
                                                 PreShakeRotation.x + Random.Range(-ShakeIntensity, ShakeIntensity),
                                                 PreShakeRotation.y + Random.Range(-ShakeIntensity, ShakeIntensity),
@@ -295,6 +295,10 @@ public class CameraController : MonoBehaviour
             // Decay is per frame, so with the defaults 0.05 / 0.0005 the shake lasts about 100
             // frames whatever the frame rate.
             ShakeIntensity -= ShakeDecay;
+            if (ShakeIntensity <= 0)
+            {
+                transform.rotation = PreShakeRotation;
+            }
         }
 
         // Clamping last keeps manual drag, momentum and tracking all inside the level.

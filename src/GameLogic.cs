@@ -155,6 +155,7 @@ public class GameLogic : FiniteStateMachine<GameLogic.State> {
 	protected void Awake() {
 		if (_instance != null && _instance != this) {
 			Destroy(gameObject);
+			return;
 		}
 		_instance = this;
 

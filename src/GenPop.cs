@@ -90,9 +90,6 @@ public class GenPop : MonoBehaviour
 
     private void Start()
     {
-        // Start runs after the first frame, so it can reset a count that SetPopup has already set.
-        numButtons = 2;
-
         InputManager.backPressedEvent += ActionBack;
     }
 
@@ -143,5 +140,5 @@ public class GenPop : MonoBehaviour
     }
 
     private GenPopCallback  Callback;
-    private int             numButtons;
+    private int             numButtons = 2;
 }

@@ -65,9 +65,10 @@ public class InputManager : MonoBehaviour
 		protected void Awake ()
 		{
 				if (_instance != null && _instance != this) {
-						// Same pattern as GameLogic: a duplicate is destroyed but still becomes
-						// the stored instance.
+						// Same pattern as GameLogic: a duplicate is destroyed and the first
+						// instance stays.
 						Destroy (gameObject);
+						return;
 				}
 				_instance = this;
         
@@ -316,9 +317,10 @@ public class InputManager : MonoBehaviour
 		public Vector2 TouchPosition { 
             
 				get { 
-						if (mTouching) {
-								// Null if NGUI no longer knows the touch id.
-								return GetTouch (mDownId).pos;
+						// Null if NGUI no longer knows the touch id.
+						TouchInstance touch = mTouching ? GetTouch (mDownId) : null;
+						if (touch != null) {
+								return touch.pos;
 						}
 						return Vector2.zero;
 				}

@@ -59,7 +59,8 @@ public class MedalContainer : MonoBehaviour
         if(_texture != null) 
         {
             Medal.mainTexture = null;
-            // Unloads the texture loaded in SetInfo. The Medal reference is cleared first.
+            MedalBack.mainTexture = null;
+            // Unloads the texture loaded in SetInfo. Both widgets' references are cleared first.
             Resources.UnloadAsset(_texture);
         }
     }

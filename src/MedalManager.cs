@@ -10,11 +10,11 @@ public class MedalManager : MonoBehaviour
 	
 	protected void Awake()
 	{
-		// A duplicate destroys its object but still becomes the instance, so the newest Awake
-		// wins.
+		// Only the first instance survives; a duplicate destroys its object.
 		if (_instance != null && _instance != this)
 		{
             Destroy(this.gameObject);
+            return;
 		}
 		_instance = this;
 	}

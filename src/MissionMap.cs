@@ -153,8 +153,8 @@ public class MissionMap : MonoBehaviour
         Vector3 targetPos = 
             scroll.transform.worldToLocalMatrix.MultiplyPoint3x4(parent.transform.position);
 
-        float x_max = Map.width;
-        float y_max = Map.height;
+        float x_max = Map.width * mapScale;
+        float y_max = Map.height * mapScale;
         float panelW = scroll.panel.width;
         float panelH = scroll.panel.height;
 

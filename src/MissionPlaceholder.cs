@@ -63,8 +63,11 @@ public class MissionPlaceholder : MonoBehaviour
             gameObject.SetActive(false);
         }
 
-        // Throws if the marker was not created, because marker is null here.
-        DeactivatePulse();
+        // Only a created marker has a pulse to turn off.
+        if(marker != null)
+        {
+            DeactivatePulse();
+        }
 	}
 
     public void KillMarker()

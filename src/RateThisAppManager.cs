@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 public class RateThisAppManager
@@ -18,10 +19,10 @@ public class RateThisAppManager
             return false;
         }
 
-        // The stored reminder string is parsed with the current culture, as ToString wrote it.
+        // The stored reminder string is parsed with the invariant culture, as ToString wrote it.
         if (PlayerPrefs.HasKey("rtaRemind"))
         {//rtaRemindDays haven't passed yet
-            DateTime RemindDate = DateTime.Parse(PlayerPrefs.GetString("rtaRemind"));
+            DateTime RemindDate = DateTime.Parse(PlayerPrefs.GetString("rtaRemind"), CultureInfo.InvariantCulture);
             if (RemindDate > DateTime.Now)
             {
                 return false;
@@ -61,7 +62,7 @@ public class RateThisAppManager
     {
         // Despite its name this is rtaRemindDays ahead, e.g. Monday plus 3 gives Thursday.
         DateTime Tomorrow = DateTime.Now.AddDays(rtaRemindDays);
-        PlayerPrefs.SetString("rtaRemind", Tomorrow.ToString());
+        PlayerPrefs.SetString("rtaRemind", Tomorrow.ToString(CultureInfo.InvariantCulture));
         HidePrompt();
     }
 

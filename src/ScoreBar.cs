@@ -63,6 +63,7 @@ public class ScoreBar : MonoBehaviour {
 		
 		// The bar restarts empty; Update grows it toward the target and never shrinks it.
 		bar.GetComponent<UIWidget>().width = 0;
+		_targetBarWidth = 0;
 	}
 	
 	void Update () {

@@ -93,10 +93,13 @@ public class ScreenCollection : ScreenBase {
 				--numberPlanes;
 				continue;
 			}
+			
+			// Planes are placed by their place among the shown ones, so skipped entries leave no gap.
+			int placed = i - (length - numberPlanes);
 		
 			// Even planes go in the top row, odd ones in the bottom row; x moves on only after
 			// each bottom entry, so pairs share a column.
-			if(i % 2 == 1) {
+			if(placed % 2 == 1) {
 				targetY = 146;
 				position.y = -Screen.height - 300;
 			} else {
@@ -104,16 +107,16 @@ public class ScreenCollection : ScreenBase {
 				position.y = -Screen.height;
 			}
 			
-			Medals[i + numberSausages] = NGUITools.AddChild(oScrollView.gameObject, oPlanePrefab);
-			Medals[i + numberSausages].transform.localPosition = position;
+			Medals[placed + numberSausages] = NGUITools.AddChild(oScrollView.gameObject, oPlanePrefab);
+			Medals[placed + numberSausages].transform.localPosition = position;
 			
-			PlaneContainer medal = Medals[i + numberSausages].GetComponent<PlaneContainer>();
+			PlaneContainer medal = Medals[placed + numberSausages].GetComponent<PlaneContainer>();
 			if(medal != null) {
-				medal.SetInfo(list[i], this, i, targetY, count);
+				medal.SetInfo(list[i], this, placed, targetY, count);
 				++count;
 			}
 			
-			if(i % 2 == 1) {
+			if(placed % 2 == 1) {
 				position.x += 400;
 			}
 		}
@@ -160,7 +163,7 @@ public class ScreenCollection : ScreenBase {
 		plane2.SetLeft(sausage2.GetButtonNav().gameObject);
 		
 		// The first plane column's lower entry also links left to the last bomb.
-		if( numberSausages > 1) {
+		if( numberPlanes > 1) {
 			plane2 = Medals[numberSausages + 1].GetComponent<PlaneContainer>();
 			
 			plane2.SetLeft(sausage2.GetButtonNav().gameObject);

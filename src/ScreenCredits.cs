@@ -82,7 +82,7 @@ public class ScreenCredits : ScreenBase {
 		oText.text = combined;
 		
 		_startY = oText.transform.localPosition.y;
-		_finishY = oText.height;
+		_finishY = _startY + oText.height;
 		
 		_finishY += Screen.height;
 		_finishY += oText.fontSize * 4;

@@ -378,11 +378,11 @@ public class ScreenHUD : ScreenBase
 	/// </param>
 	public void CashInBomb(int points, int index)
 	{
-		// Reverse the index
-		index = _loadoutCount - 1 - index;
+		// Reverse the index against the slots shown
+		index = Mathf.Min(_loadoutCount, Ammo.Length) - 1 - index;
 		
-		// Example: with 4 bombs, index 0 maps to slot 3. An index of the loadout count or more
-		// goes negative and is skipped.
+		// Example: with 4 bombs, index 0 maps to slot 3. A bomb with no slot of its own goes
+		// negative and is skipped.
 		if(index >= 0)
 		{
 			// Turn off the appropriate ammo bomb

@@ -168,23 +168,26 @@ public class ScreenIntro : ScreenBase
 		}
 		else if(state == States.FADE_OUT_FIM_GRAIN)
 		{
-			// Animate the film grain
+			// Animate the film grain; without the effect there is none to fade.
 			float dt = 0f;
-			dt = grainMin / filmGrainFadeDuration;
-			effect.grainIntensityMin = Utils.MoveTowardsTarget(effect.grainIntensityMin, 0f, dt);
-			
-			dt = grainMax / filmGrainFadeDuration;
-			effect.grainIntensityMax = Utils.MoveTowardsTarget(effect.grainIntensityMax, 0f, dt);
-			
-			dt = scratchMin / filmGrainFadeDuration;
-			effect.scratchIntensityMin = Utils.MoveTowardsTarget(effect.scratchIntensityMin, 0f, dt);
-			
-			dt = scratchMax / filmGrainFadeDuration;
-			effect.scratchIntensityMax = Utils.MoveTowardsTarget(effect.scratchIntensityMax, 0f, dt);
+			if(effect != null)
+			{
+				dt = grainMin / filmGrainFadeDuration;
+				effect.grainIntensityMin = Utils.MoveTowardsTarget(effect.grainIntensityMin, 0f, dt);
+				
+				dt = grainMax / filmGrainFadeDuration;
+				effect.grainIntensityMax = Utils.MoveTowardsTarget(effect.grainIntensityMax, 0f, dt);
+				
+				dt = scratchMin / filmGrainFadeDuration;
+				effect.scratchIntensityMin = Utils.MoveTowardsTarget(effect.scratchIntensityMin, 0f, dt);
+				
+				dt = scratchMax / filmGrainFadeDuration;
+				effect.scratchIntensityMax = Utils.MoveTowardsTarget(effect.scratchIntensityMax, 0f, dt);
+			}
 			
 			// The exit is only entered from the scrim fade callback, after the screen is fully
 			// black.
-			if(effect.grainIntensityMax == 0f)
+			if(effect == null || effect.grainIntensityMax == 0f)
 			{
 				state = States.DONE;
 				MoveBackward();

@@ -107,6 +107,7 @@ public class UIController : FiniteStateMachine<UIController.State>
         if(_instance != null && (UIController)_instance != this)
         {
             Destroy(gameObject);
+            return;
         }
 
         _instance = this;
@@ -600,15 +601,11 @@ public class UIController : FiniteStateMachine<UIController.State>
         {
             LoadGame();
         }
-        // When stateAfterLoading is InGame, this block runs after the block above, so LoadGame is
-        // called twice in the same frame. The results screen is then removed, the HUD is shown and
-        // the state moves to InGame directly, with no InLoadGame step and no fade-in callback.
+        // This block runs after the block above, which has already loaded the game. The results
+        // screen is then removed, the HUD is shown and the state moves to InGame directly, with no
+        // InLoadGame step and no fade-in callback.
         if (Scrim.IsFading() == false && Scrim.GetOpacity() == 1.0f)
         {
-            if (stateAfterLoading == State.InGame)
-            {
-                LoadGame();
-            }
             UnloadScreen();
             ShowHUD();
             StartGame();

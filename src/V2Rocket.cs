@@ -64,7 +64,7 @@ public class V2Rocket : DestructibleEnemy
 
 			// The sweetener plays at most once per rocket, and at most once every _sweetDelay
 			// seconds across all rockets.
-			if (!_sweetTriggered && Time.time >= _sweetTime && launchSweet != null && SweetAudio != null && Time.time >= _lastSweetPlay + _sweetDelay)
+			if (!_sweetTriggered && Time.time >= _sweetTime && launchSweet != null && launchSweet.Length > 0 && SweetAudio != null && Time.time >= _lastSweetPlay + _sweetDelay)
 			{
 				_currentSweetSound = launchSweet[Random.Range(0, launchSweet.Length)];
 				SweetAudio.clip = _currentSweetSound;
@@ -232,7 +232,7 @@ public class V2Rocket : DestructibleEnemy
 		_smokeTrailVFX.transform.localPosition = Vector3.zero;
 		
 		//Play Sound
-		if(launchSound != null && MainAudio != null)
+		if(launchSound != null && launchSound.Length > 0 && MainAudio != null)
 		{
 			_currentLaunchSound = launchSound[Random.Range(0, launchSound.Length)];
 			MainAudio.clip = _currentLaunchSound;
