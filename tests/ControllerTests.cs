@@ -33,5 +33,10 @@ public class ControllerTests
         Assert.Contains("No gen_button_red_press", MenuTests.Shows(atomic)[0]);
         Assert.Contains("Ammo1 hud_icn_AtomicSausage", atomic.LastShow);
         Assert.Contains("Atomic\ti\t1", atomic.PrefsText);
+
+        // In the collection, left from the first column's lower plane reaches the atomic bomb.
+        PlayerRun collection = new PlayerRun().Prefs(("IntroDone", "i", 1)).Run("wait 3", "key DownArrow", "press Submit", "wait 1",
+            "key RightArrow", "press Submit", "wait 3", "key RightArrow", "key DownArrow", "key LeftArrow", "press Submit", "wait 1", "show");
+        Assert.Contains("You need more coins for the atomic bomb.", collection.LastShow);
     }
 }

@@ -38,6 +38,19 @@ public class LevelTests
     }
 
     [Fact]
+    public void BombsBeyondTheHudsFourSlotsAreCashedInToo()
+    {
+        // level_12 holds six bombs and is won with the first: five are cashed in, three of them from a slot.
+        PlayerRun run = new PlayerRun().Prefs(("IntroDone", "i", 1), ("level_02.stars", "i", 1)).Run("wait 3", "tap Title", "wait 1",
+            "tap Missions", "wait 2", "tap level_12/MissionMarker", "wait 3", "tap OkButton", "tap BeginRun", "wait 3", "press DropBomb",
+            "wait 25", "show");
+        Assert.Contains("Bombs Left=5", run.Output);
+        Assert.Equal(3, Regex.Matches(run.Output, "Sound BombBonus").Count);
+        Assert.StartsWith("state InResults", run.LastShow);
+        Assert.Contains("Score \"62,500\"", run.LastShow);
+    }
+
+    [Fact]
     public void TheAtomicBombClearsTheLevel()
     {
         PlayerRun run = new PlayerRun().Prefs([.. Open, ("Atomic", "i", 1)]).Run([.. Enter, "tap OkButton", "tap LoadAtomic", "wait 1",

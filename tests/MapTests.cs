@@ -66,8 +66,11 @@ public class MapTests
         Assert.Contains("RateThisApp", Shows(later)[0][4]);
         Assert.DoesNotContain("RateThisApp", later.LastShow);
         string remind = later.PrefsText.Split('\n').First(l => l.StartsWith("rtaRemind")).Split('\t')[2];
-        Assert.InRange((DateTime.Parse(remind, CultureInfo.CurrentCulture) - DateTime.Now).TotalDays, 2.99, 3.01);
+        Assert.InRange((DateTime.Parse(remind, CultureInfo.InvariantCulture) - DateTime.Now).TotalDays, 2.99, 3.01);
         Assert.DoesNotContain("RateThisApp", later.Run("wait 3", "tap Title", "wait 1", "tap Missions", "wait 2", "show").LastShow);
+        // The reminder still holds after the device's language and region change.
+        later.Culture = "th_TH.UTF-8";
+        Assert.DoesNotContain("RateThisApp", later.Run("wait 3", "tap Title", "wait 1", "tap Missions", "wait 2", "show").Output);
 
         PlayerRun rate = Map(new[] { "tap Rate" }, score);
         Assert.Contains("OpenURL market://", rate.Output);

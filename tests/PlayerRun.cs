@@ -8,6 +8,8 @@ public sealed class PlayerRun
     public string Data { get; } = Directory.CreateTempSubdirectory("player-").FullName;
     public string Output { get; private set; } = "";
     public int ExitCode { get; private set; }
+    /// <summary>The device's language and region (LC_ALL) for the next run; null keeps the machine's.</summary>
+    public string? Culture { get; set; }
 
     /// <summary>Lines of PlayerPrefs.txt to start with: key, kind (i, f, s), value.</summary>
     public PlayerRun Prefs(params (string key, string kind, object value)[] prefs)
@@ -23,6 +25,7 @@ public sealed class PlayerRun
         info.ArgumentList.Add(player);
         info.ArgumentList.Add("--data");
         info.ArgumentList.Add(Data);
+        if (Culture != null) info.Environment["LC_ALL"] = Culture;
         using Process process = Process.Start(info)!;
         Task<string> output = process.StandardOutput.ReadToEndAsync();
         foreach (string command in commands) process.StandardInput.WriteLine(command);

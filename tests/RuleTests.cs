@@ -45,9 +45,9 @@ public class RuleTests(GameSession session)
         Assert.False(RateThisAppManager.ShouldShowPrompt());
         PlayerPrefs.SetInt("level_12.score", 1);
         Assert.True(RateThisAppManager.ShouldShowPrompt());
-        PlayerPrefs.SetString("rtaRemind", DateTime.Now.AddDays(1).ToString());
+        PlayerPrefs.SetString("rtaRemind", DateTime.Now.AddDays(1).ToString(System.Globalization.CultureInfo.InvariantCulture));
         Assert.False(RateThisAppManager.ShouldShowPrompt());
-        PlayerPrefs.SetString("rtaRemind", DateTime.Now.AddDays(-1).ToString());
+        PlayerPrefs.SetString("rtaRemind", DateTime.Now.AddDays(-1).ToString(System.Globalization.CultureInfo.InvariantCulture));
         Assert.True(RateThisAppManager.ShouldShowPrompt());
         PlayerPrefs.SetString("rtaVersion", "1.0");
         Assert.False(RateThisAppManager.ShouldShowPrompt());
@@ -140,6 +140,18 @@ public class RuleTests(GameSession session)
         Assert.Equal(camera.MaxX - half, camera.ClampCameraTargetPos(new Vector3(1e4f, 0, 0)).x, 3);
         Assert.Equal(2.5f, camera.ClampCameraTargetPos(new Vector3(0, 2.5f + 1e4f, 0)).y - 1e4f, 1);
         Assert.Equal(camera.ClampCameraTargetPos(new Vector3(0, -1e4f, 0)).y, camera.ClampCameraTargetPos(new Vector3(0, -10f, 0)).y);
+
+        // A shake moves the camera about where it began, and once over leaves it upright there.
+        CameraController.PanTarget target = camera.CurrentTarget;
+        camera.CurrentTarget = CameraController.PanTarget.None;
+        Vector3 still = camera.transform.position;
+        camera.ExecuteCameraShake();
+        session.Do("frames 1");
+        Assert.NotEqual(still, camera.transform.position);
+        session.Do("frames 120");
+        Assert.Equal(Quaternion.identity, camera.transform.rotation);
+        Assert.True((still - camera.transform.position).magnitude < 0.05f);
+        camera.CurrentTarget = target;
     }
 
     [Fact]
