@@ -84,7 +84,7 @@ public class DestructibleEnemy : DestructibleBase
             else
             {
                 // if we don't use faction, there's no copy, we just use the default behaviors of the gameobject
-                Visuals = (GameObject) Instantiate(Prefab, transform.position, transform.rotation);
+                Visuals = Instantiate(Prefab, transform.position, transform.rotation);
 
                 // Visual is a child so we can do things like spin it, and not affect the critical collisions.
                 Visuals.transform.parent = transform;

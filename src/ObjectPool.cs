@@ -62,7 +62,7 @@ public class ObjectPool : MonoBehaviour
 
             for(int n = 0; n < bufferAmount; n++)
             {
-                GameObject newObj = Instantiate(objectPrefab) as GameObject;
+                GameObject newObj = Instantiate(objectPrefab);
 				
                 // Names are reset to the prefab name so that the name-based lookups in
                 // Get/PoolObject match; without this the "(Clone)" suffix would break them.
@@ -103,7 +103,7 @@ public class ObjectPool : MonoBehaviour
 		        else if(!onlyPooled)
 		        {
 			        //It's not in the pool, so let's make it and return that.
-			        GameObject newObj = Instantiate(prefab) as GameObject;
+			        GameObject newObj = Instantiate(prefab);
 			        newObj.name  = prefab.name;
 					DontDestroyOnLoad(newObj);
 			        return newObj;

@@ -45,7 +45,7 @@ public class PlaneContainer : MonoBehaviour {
 		_startTime = Time.time + (_startDelay * totalIndex);
 		
 		GameObject resource = (GameObject)Resources.Load ("LevelObjects/" + info.Key);
-		_plane = (GameObject)Instantiate (resource);
+		_plane = Instantiate (resource);
 		_plane.transform.parent = Preview.transform;
 		_plane.transform.localPosition = Vector3.zero;
 		

@@ -10,7 +10,7 @@ public class RandomizeScenery : MonoBehaviour
 		// The int overload of Random.Range excludes the max, so every index in Choices is
 		// reachable.
 		int chosen = Random.Range(0, Choices.Length);
-		GameObject choice = Instantiate(Choices[chosen]) as GameObject;
+		GameObject choice = Instantiate(Choices[chosen]);
 		choice.transform.parent = this.transform;
 		choice.transform.localPosition = Vector3.zero;
 		// The scale is reset after parenting so the child doesn't inherit a compensating scale.

@@ -282,7 +282,7 @@ public class ScreenHUD : ScreenBase
 			}
 			else
 			{
-				_currentScore = (int)Mathf.Lerp((float)_currentScore, (float)_targetScore, 0.1f);
+				_currentScore = (int)Mathf.Lerp(_currentScore, _targetScore, 0.1f);
 			}
 
 			// Set the text.
