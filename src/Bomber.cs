@@ -115,16 +115,16 @@ public class Bomber : MonoBehaviour
                 // Drops are placed relative to the base height, not the bobbing one, so each
                 // sausage starts at the same height.
                 newPos.y = _basePosition.y + 0.18f; // make sure sausage shows up at the same point above each base
-                GameObject gameObject = ObjectPool.GetInstance().GetObjectForType(_load[_currentBombIndex].name, false);
-                gameObject.transform.position = newPos;
+                GameObject newSausage = ObjectPool.GetInstance().GetObjectForType(_load[_currentBombIndex].name, false);
+                newSausage.transform.position = newPos;
                 // Pooled objects keep their last rotation, so it is reset here.
-                gameObject.transform.rotation = Quaternion.identity; // keep it from rotating manually
-                Rigidbody2D newSausage_rb = gameObject.GetComponent<Rigidbody2D>();
+                newSausage.transform.rotation = Quaternion.identity; // keep it from rotating manually
+                Rigidbody2D newSausage_rb = newSausage.GetComponent<Rigidbody2D>();
 
                 // Leaves at a fixed horizontal speed no matter how fast the bomber flies.
                 newSausage_rb.velocity = new Vector2(DropSpeed, 0);
 
-                gameObject.GetComponent<SausageBase>().OnRelease();
+                newSausage.GetComponent<SausageBase>().OnRelease();
                 _currentBombIndex++;
 
                 // sound

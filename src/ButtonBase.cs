@@ -23,7 +23,7 @@ public class ButtonBase : MonoBehaviour
     float _scaleAtRest = 1.0f;
     float _scaleAtPeek = 1.2f;
     float _targetScale = 1.0f;
-    float _localScale = 1.0f;
+    float _scaleSign = 1.0f;
 
     bool _isPressed;
     bool _isSelected;
@@ -42,11 +42,11 @@ public class ButtonBase : MonoBehaviour
         // Keeps the sign of a mirrored button so scaling never flips it back.
         if (this.transform.localScale.x <= 0)
         {
-            _localScale = -1f;
+            _scaleSign = -1f;
         }
         else
         {
-            _localScale = 1f;
+            _scaleSign = 1f;
         }
 
         _targetScale = _scaleAtRest;
@@ -75,7 +75,7 @@ public class ButtonBase : MonoBehaviour
     protected virtual void Update()
     {
         // Works with the unsigned scale; the sign is reapplied when writing back.
-        float local_scale = this.transform.localScale.x * _localScale;
+        float local_scale = this.transform.localScale.x * _scaleSign;
         // Uses RealTime so the animation still runs while Time.timeScale is 0, as during paused
         // tutorial steps.
         float adjust = .5f * RealTime.deltaTime;
@@ -137,7 +137,7 @@ public class ButtonBase : MonoBehaviour
             }
         }
 
-        this.transform.localScale = Vector3.one * local_scale * _localScale;
+        this.transform.localScale = Vector3.one * local_scale * _scaleSign;
     }
 
     protected virtual void OnPress(bool isPressed)

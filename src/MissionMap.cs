@@ -28,14 +28,14 @@ public class MissionMap : MonoBehaviour
 
         for(int i = 0; i < missions.Length; i++)
         {
-            MissionPlaceholder g = missions[i];
-            g.SpawnMarker();
+            MissionPlaceholder mission = missions[i];
+            mission.SpawnMarker();
         }
 
         for(int i = 0; i < missions.Length; i++)
         {
-            MissionPlaceholder g = missions[i];
-            bool locked = g.UpdateLock();
+            MissionPlaceholder mission = missions[i];
+            bool locked = mission.UpdateLock();
 
             if(!locked)
             {
@@ -43,18 +43,18 @@ public class MissionMap : MonoBehaviour
                 // focus.
                 if(highestUnlocked == null)
                 {
-                    highestUnlocked = g;
+                    highestUnlocked = mission;
                 }
-                else if(highestUnlocked.MissionIndex1based < g.MissionIndex1based)
+                else if(highestUnlocked.MissionIndex1based < mission.MissionIndex1based)
                 {
-                    highestUnlocked = g;
+                    highestUnlocked = mission;
                 }
             }
 
             // Throws if a placeholder failed to spawn its ButtonMission.
-            if(g.GetComponentInChildren<ButtonMission>().GetMission() == UIController.GetInstance().lastLevelPlayed)
+            if(mission.GetComponentInChildren<ButtonMission>().GetMission() == UIController.GetInstance().lastLevelPlayed)
             {
-                lastPlayed = g;
+                lastPlayed = mission;
             }
         }
 

@@ -94,10 +94,10 @@ public class MissionPlaceholder : MonoBehaviour
         {
             if(ParentMission != null)
             {
-                int pTarget = ParentMission.GetStars();
+                int parentStars = ParentMission.GetStars();
                 // A mission unlocks once its parent has at least one star. Missions without a
                 // parent are always unlocked.
-                locked = pTarget < 1;
+                locked = parentStars < 1;
             }
             else
             {

@@ -82,11 +82,11 @@ public class PointsBubble : MonoBehaviour {
 		
 		transform.localScale = Vector3.one;
 		
-		UITweener[] earray = GetComponentsInChildren<UITweener>();
-		for(int i = 0; i < earray.GetLength(0); ++i) {
+		UITweener[] tweens = GetComponentsInChildren<UITweener>();
+		for(int i = 0; i < tweens.GetLength(0); ++i) {
 			// Rewinds every tween so a reused bubble plays from the start.
-			earray[i].ResetToBeginning();
-			earray[i].PlayForward();
+			tweens[i].ResetToBeginning();
+			tweens[i].PlayForward();
 		}
 	}
 	

@@ -60,9 +60,9 @@ public class RateThisAppManager
 
     public static void RemindLater()
     {
-        // Despite its name this is rtaRemindDays ahead, e.g. Monday plus 3 gives Thursday.
-        DateTime Tomorrow = DateTime.Now.AddDays(rtaRemindDays);
-        PlayerPrefs.SetString("rtaRemind", Tomorrow.ToString(CultureInfo.InvariantCulture));
+        // The reminder date is rtaRemindDays ahead, e.g. Monday plus 3 gives Thursday.
+        DateTime remindDate = DateTime.Now.AddDays(rtaRemindDays);
+        PlayerPrefs.SetString("rtaRemind", remindDate.ToString(CultureInfo.InvariantCulture));
         HidePrompt();
     }
 

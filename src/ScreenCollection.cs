@@ -49,20 +49,20 @@ public class ScreenCollection : ScreenBase {
 	
 	void Populate() {
 		Planes plane = Planes.Load();
-		Planes.PlaneInfo[] list = plane.List;
+		Planes.PlaneInfo[] planeList = plane.List;
 		
 		Sausages atomic = Sausages.Load();
-		Sausages.SausageInfo[] list2 = atomic.List;
+		Sausages.SausageInfo[] sausageList = atomic.List;
 		
 		Vector3 position = Vector3.zero;
 		
 		int count = 2;
 		
-		int length = list.Length;
+		int length = planeList.Length;
 		
 		int numberPlanes = length;
 		
-		int numberSausages = list2.Length;
+		int numberSausages = sausageList.Length;
 		
 		Medals = new GameObject[numberPlanes + numberSausages];
 		
@@ -79,7 +79,7 @@ public class ScreenCollection : ScreenBase {
 			SausageContainer sausage = Medals[i].GetComponent<SausageContainer>();
 			if(sausage != null) {
 				// count begins at 2, so the first entry already waits 0.4 s.
-				sausage.SetInfo(list2[i], this, i, targetY, count);
+				sausage.SetInfo(sausageList[i], this, i, targetY, count);
 				++count;
 			}
 		}
@@ -89,7 +89,7 @@ public class ScreenCollection : ScreenBase {
 			bool neverRelease = false;
 			
 			// TEMPORARY SKUNKWORKS CHECK
-			if(!neverRelease && list[i].devOnly) {	
+			if(!neverRelease && planeList[i].devOnly) {	
 				--numberPlanes;
 				continue;
 			}
@@ -112,7 +112,7 @@ public class ScreenCollection : ScreenBase {
 			
 			PlaneContainer medal = Medals[placed + numberSausages].GetComponent<PlaneContainer>();
 			if(medal != null) {
-				medal.SetInfo(list[i], this, placed, targetY, count);
+				medal.SetInfo(planeList[i], this, placed, targetY, count);
 				++count;
 			}
 			

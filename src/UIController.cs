@@ -104,7 +104,7 @@ public class UIController : FiniteStateMachine<UIController.State>
     protected void Awake()
     {
         // see if there is another instance of this GameObject killing self if yes
-        if(_instance != null && (UIController)_instance != this)
+        if(_instance != null && _instance != this)
         {
             Destroy(gameObject);
             return;
@@ -218,12 +218,12 @@ public class UIController : FiniteStateMachine<UIController.State>
         // less falls into area "01". Throws if nextLevel is null or if the suffix is not an
         // integer.
         string s = nextLevel.Substring(nextLevel.LastIndexOf('_') + 1);
-        int i = System.Int32.Parse(s);
-        int level = 0;
-        if (i > 0)
-            level = (i - 1) / 32;
-        level++;
-        return level.ToString("D2");
+        int levelNumber = System.Int32.Parse(s);
+        int area = 0;
+        if (levelNumber > 0)
+            area = (levelNumber - 1) / 32;
+        area++;
+        return area.ToString("D2");
     }
 
 
