@@ -80,7 +80,7 @@ public class DestructibleBase : MonoBehaviour
 
             GameObject bubble = ObjectPool.GetInstance().GetObjectForType(_pointsBubbleType, false);
             // Assumes the pool has the bubble type; a null here throws before OnKilled runs.
-            bubble.GetComponent<PointsBubble>().SetScore(null, Score, (Vector2)transform.position, false);
+            bubble.GetComponent<PointsBubble>().SetScore(null, Score, transform.position, false);
 
             // Runs before Destroy so subclasses can still use this object's transform, as Cannon
             // does to fire.
@@ -113,7 +113,7 @@ public class DestructibleBase : MonoBehaviour
             attachedRigidBody.angularVelocity = 0.0f;
             attachedRigidBody.AddForce(forceVec);
             // Torque is opposite the sign of the force's x, between 30 and 300 in magnitude; when
-            // x is zero Sign returns 0 and the torque is 0.
+            // x is zero Sign returns 1 and the torque is negative.
             float torqAmount = Random.Range(-Mathf.Sign(forceVec.x) * 30.0f, -Mathf.Sign(forceVec.x) * 300.0f);
             attachedRigidBody.AddTorque(torqAmount);
         }

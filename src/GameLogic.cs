@@ -25,8 +25,8 @@ public class GameLogic : FiniteStateMachine<GameLogic.State> {
     public GameObject oAtomic;
 
 	/// <summary>
-	/// Single live instance; Awake destroys any later duplicate's GameObject, but the field is
-	/// still overwritten by it, so the newest Awake wins.
+	/// Single live instance; Awake destroys any later duplicate's GameObject, so the first one
+	/// stays.
 	/// </summary>
 	private static GameLogic	_instance				= null;
 	private Bomber				_bomber					= null;

@@ -1,6 +1,6 @@
 namespace Tests;
 
-/// <summary>Issue 18: the menus and a mission played with a controller only (d-pad keys, Submit, DropBomb).</summary>
+/// <summary>The menus and a mission played with a controller only (d-pad keys, Submit, DropBomb).</summary>
 public class ControllerTests
 {
     [Fact]

@@ -2,7 +2,7 @@ using System.Text.RegularExpressions;
 
 namespace Tests;
 
-/// <summary>Issue 7: the intro, the title, the exit popup and the main menu.</summary>
+/// <summary>The intro, the title, the exit popup and the main menu.</summary>
 public class MenuTests
 {
     /// <summary>Each `show` of the run, from its state on.</summary>

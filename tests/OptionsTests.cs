@@ -2,7 +2,7 @@ using System.Text.RegularExpressions;
 
 namespace Tests;
 
-/// <summary>Issue 8: options, language, credits and the intro again, from the main menu.</summary>
+/// <summary>Options, language, credits and the intro again, from the main menu.</summary>
 public class OptionsTests
 {
     private static readonly string[] ToOptions = { "wait 3", "tap Title", "wait 1", "tap Options", "wait 1" };

@@ -8,9 +8,6 @@ namespace DigitalRubyShared
 		Began,			// the recognizer is being notified that input has started
 		Executing,		// continuous gesture has begun, is ongoing
 		Ended,			// gesture finished normally
-		/// <summary>
-		/// EndPending has no comment of its own and sits between Ended and Failed.
-		/// </summary>
 		EndPending,
 		Failed			// gesture failed, maybe touch input was wrong for gesture type
 	}
