@@ -126,8 +126,8 @@ public class CameraController : MonoBehaviour
         // Half the view width in world units, e.g. ortho 8.9 at aspect 1.78 gives about 15.8, so
         // the centre stays 15.8 inside each horizontal extent.
         float halfWidth = _targetOrtho * _camera.aspect;
-        // If the level is narrower than the view, _xMin + halfWidth exceeds _xMax - halfWidth and the
-        // clamp result is not centred, so extents should be wider than one screen.
+        // If the level is narrower than the view, _xMin + halfWidth exceeds _xMax - halfWidth and
+        // the clamp result is not centred, so extents should be wider than one screen.
         pos.x = Mathf.Clamp(pos.x, _xMin + halfWidth, _xMax - halfWidth);
 
         return pos;
